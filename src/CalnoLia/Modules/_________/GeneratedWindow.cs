@@ -161,11 +161,11 @@ public partial class GeneratedWindow : Window
             .Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
         if (blogs.Length == 0) { MessageBox.Show("네이버 블로그 ID를 입력해 주세요.", Title); return; }
-        // The credit is claimed before _isBusy is set, so a second click during this await is not
-        // blocked by the busy check.
-        if (!await EnsureModuleCanStartAsync()) return;
-
+        // _isBusy is set before the credit is claimed, so a second click during this await meets the
+        // busy message instead of claiming a second start.
         _isBusy = true;
+        if (!await EnsureModuleCanStartAsync()) { _isBusy = false; return; }
+
         adButton.IsEnabled = false;
         // A new source replaces the old one each run without being disposed; Stop cancels only the
         // current run.
