@@ -162,9 +162,17 @@ public partial class GeneratedWindow : Window
 
         if (blogs.Length == 0) { MessageBox.Show("네이버 블로그 ID를 입력해 주세요.", Title); return; }
         // _isBusy is set before the credit is claimed, so a second click during this await meets the
-        // busy message instead of claiming a second start.
+        // busy message instead of claiming a second start; a refused or failed gate clears it.
         _isBusy = true;
-        if (!await EnsureModuleCanStartAsync()) { _isBusy = false; return; }
+        try
+        {
+            if (!await EnsureModuleCanStartAsync()) { _isBusy = false; return; }
+        }
+        catch
+        {
+            _isBusy = false;
+            throw;
+        }
 
         adButton.IsEnabled = false;
         // A new source replaces the old one each run without being disposed; Stop cancels only the
