@@ -51,8 +51,7 @@ public partial class GeneratedWindow : Window
         if (msg == WM_WINDOWPOSCHANGING)
         {
             var pos = Marshal.PtrToStructure<WindowPos>(lParam);
-            var screen = System.Windows.Forms.Screen.FromHandle(pos.hwnd);
-            var wa = screen.WorkingArea;
+            var wa = System.Windows.Forms.Screen.FromHandle(pos.hwnd).WorkingArea;
             const int threshold = 30;
 
             if (Math.Abs(pos.x - wa.Left) <= threshold) pos.x = wa.Left;
@@ -206,7 +205,7 @@ public partial class GeneratedWindow : Window
 
                 // Pauses half a second after every ID, successful or not, so N IDs take at least
                 // N/2 seconds.
-                System.Threading.Thread.Sleep(500);
+                Thread.Sleep(500);
             }
         });
 
@@ -244,7 +243,7 @@ public partial class GeneratedWindow : Window
         req.Headers.Add("x-requested-with", "XMLHttpRequest");
         req.Referer = "https://m.blog.naver.com/PostList.naver?blogId=" + blogId;
 
-        using var res = (HttpWebResponse)req.GetResponse();
+        using var res = req.GetResponse();
         using var sr = new StreamReader(res.GetResponseStream(), Encoding.UTF8);
         var json = JObject.Parse(sr.ReadToEnd());
 
