@@ -156,7 +156,7 @@ public partial class GeneratedWindow : Window
     {
         if (_isBusy) { MessageBox.Show("작업이 진행 중입니다.", Title); return; }
 
-        var blogs = urlInput.Text
+        var blogs = blogIdInput.Text
             .Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
         if (blogs.Length == 0) { MessageBox.Show("네이버 블로그 ID를 입력해 주세요.", Title); return; }
@@ -265,8 +265,8 @@ public partial class GeneratedWindow : Window
 
         // File names resolve only to the second, so two saves within the same second overwrite the
         // same file.
-        var timestamp = DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".txt";
-        var savePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, timestamp);
+        var fileName = DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".txt";
+        var savePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName);
 
         try
         {
@@ -280,7 +280,7 @@ public partial class GeneratedWindow : Window
             }
 
             File.WriteAllText(savePath, sb.ToString(), Encoding.UTF8);
-            AppendLog($"저장 완료: {timestamp}");
+            AppendLog($"저장 완료: {fileName}");
             MessageBox.Show($"저장 완료:\n{savePath}", Title);
         }
         catch (Exception ex)
